@@ -1,0 +1,9 @@
+using UnityEngine.Rendering;
+
+/// <summary>
+/// Plain data holding a province name.
+/// </summary>
+public class Province
+{
+    public string Name;
+}
