@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine.Rendering;
 
 /// <summary>
 /// Plain runtime data for a kingdom.

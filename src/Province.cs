@@ -1,4 +1,3 @@
-using UnityEngine.Rendering;
 
 /// <summary>
 /// Plain data holding a province name.
