@@ -436,14 +436,29 @@ namespace GameCore
 
         /// <summary>
         /// Returns i unchanged, without deleting, when OrigTag is -1. Otherwise it deletes the
-        /// stored file found by tag plus original name and returns 0.
+        /// stored file found by tag plus original name and returns 0. Links to later scenes follow
+        /// the shift; a link to the deleted scene becomes -1, and its scene is saved.
         /// </summary>
         public static int DeliteScene(int i)
         {
             if (scenes[i].OrigTag == -1) return i;
             FileLoader.Loader.DeliteScene(GetTag(scenes[i].OrigTag) + scenes[i].OrigName);
             scenes.RemoveAt(i);
+            foreach (SceneCase scene in scenes)
+            {
+                bool save = scene.Link == i || scene.Actions.Exists(x => x.Link == i);
+                scene.Link = ShiftLink(scene.Link, i);
+                foreach (ActionCase action in scene.Actions) action.Link = ShiftLink(action.Link, i);
+                foreach (StoryLinkCase link in scene.Links) link.Id = ShiftLink(link.Id, i);
+                if (save) FileLoader.Loader.SaveScene(scene);
+            }
             return 0;
+        }
+
+        static int ShiftLink(int link, int deleted)
+        {
+            if (link == deleted) return -1;
+            return link > deleted ? link - 1 : link;
         }
 
         public static void SaveScene(int i)
