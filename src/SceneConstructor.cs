@@ -369,12 +369,13 @@ public class SceneConstructor : MonoBehaviour
             // see the final loop value.
             var index = j;
             button = GetObject("LogicAction", actionCaseUi.Actions);
-            // These buttons come from a pool and listeners are added without clearing, so a reused
-            // button also fires its earlier delete and edit handlers.
+            // These buttons come from a pool, so their earlier delete and edit handlers are cleared.
+            button.transform.GetChild(2).gameObject.GetComponent<Button>().onClick.RemoveAllListeners();
             button.transform.GetChild(2).gameObject.GetComponent<Button>().onClick
                 .AddListener(() => DeliteLogic(i, index, actionCase, actionCaseUi));
             // Edits logic entry index of action i. AddLogic treats -1 as a new entry, so a real
             // index means replace.
+            button.transform.GetChild(1).gameObject.GetComponent<Button>().onClick.RemoveAllListeners();
             button.transform.GetChild(1).gameObject.GetComponent<Button>().onClick.AddListener(() => AddLogic(index, i));
 
             button.transform.GetChild(0).gameObject.GetComponent<Text>().text = j.ToString();
@@ -442,7 +443,7 @@ public class SceneConstructor : MonoBehaviour
             scene.Actions[i] = temp;
             OpenAction(i - 1, false);
 
-            if (scene.Actions[i - 1].Link != -1)
+            if (scene.Actions[i - 1].Link > -1)
             {
                 var sceneA = GameData.GetScene(scene.Actions[i - 1].Link);
                 // This action was at i and is now at i-1.
@@ -457,7 +458,7 @@ public class SceneConstructor : MonoBehaviour
             scene.Actions[i] = temp;
             OpenAction(i + 1, false);
 
-            if (scene.Actions[i + 1].Link != -1)
+            if (scene.Actions[i + 1].Link > -1)
             {
                 var sceneA = GameData.GetScene(scene.Actions[i + 1].Link);
                 sceneA.MoveLink(openScene, i, i + 1);
@@ -467,7 +468,7 @@ public class SceneConstructor : MonoBehaviour
         // Redraws the panel at i, which now holds the neighbour. Its link target is told it moved
         // from the neighbour slot into i.
         OpenAction(i, false);
-        if (scene.Actions[i].Link != -1)
+        if (scene.Actions[i].Link > -1)
         {
             var sceneA = GameData.GetScene(scene.Actions[i].Link);
             sceneA.MoveLink(openScene, up ? i - 1 : i + 1, i);
@@ -493,12 +494,14 @@ public class SceneConstructor : MonoBehaviour
             if (scene.Actions[i].Link > -1)
             {
                 var sceneA = GameData.GetScene(scene.Actions[i].Link);
-                // Only the deleted action's back-link is removed. Later actions shift down one
-                // index, but their targets are not renumbered here.
                 sceneA.RemoveLink(openScene, i);
             }
 
             scene.Actions.RemoveAt(i);
+            // Later actions shift down one index, so their targets are renumbered.
+            for (var j = i; j < scene.Actions.Count; j++)
+                if (scene.Actions[j].Link > -1)
+                    GameData.GetScene(scene.Actions[j].Link).MoveLink(openScene, j + 1, j);
             // The panel is pooled before OpenScene rebuilds every panel with new indices.
             ui.ActionWindow.GetChild(i).SetParent(ui.ActionStorage);
             OpenScene();
@@ -788,8 +791,8 @@ public class SceneConstructor : MonoBehaviour
 
     private void SetBg(int id)
     {
-        // Applies only while an action is selected through OpenBgWindow. The bg-clear button
-        // relies on linkConnection having been set earlier.
+        // Applies only while an action is selected through OpenBgWindow or its bg-clear button, and
+        // ends back in idle mode.
         if (linkConnection > -1)
         {
             var scene = this.scene.Actions[linkConnection];
@@ -797,6 +800,7 @@ public class SceneConstructor : MonoBehaviour
             scene.Bg = id;
             SetBgIcon(scene, actionUi);
             ui.BgWindowMain.SetActive(false);
+            linkConnection = -2;
         }
     }
     
@@ -937,9 +941,7 @@ public class SceneConstructor : MonoBehaviour
                             list = GameData.GetWords(list1[now.Num[0]]);
                             break;
                         case 2:
-                            // The list comes from the word at Num[1], whereas LogicText and
-                            // RebuildLogicText build the parameter name from Num[0].
-                            list = GameData.GetWords(list1[now.Num[1]] + "Parametr");
+                            list = GameData.GetWords(list1[now.Num[0]] + "Parametr");
                             break;
                     }
 
@@ -1128,7 +1130,11 @@ public class SceneConstructor : MonoBehaviour
                 button.onClick.AddListener(() => OpenBgWindow(i));
                 break;
             case "SetBgClear":
-                button.onClick.AddListener(() => SetBg(-1));
+                button.onClick.AddListener(() =>
+                {
+                    linkConnection = i;
+                    SetBg(-1);
+                });
                 break;
             case "SetRole":
                 button.onClick.AddListener(() => OpenRoleWindow(i));
@@ -1211,8 +1217,8 @@ public class SceneConstructor : MonoBehaviour
 
     private void SetRoleEmotion(int id, bool mood)
     {
-        // linkConnection must be a valid action index set by OpenRoleWindow or OpenEmotionWindow,
-        // and is not reset afterwards.
+        // linkConnection must be a valid action index set by OpenRoleWindow or OpenEmotionWindow;
+        // it goes back to idle afterwards.
         var now = ui.ActionWindow.GetChild(linkConnection).gameObject.GetComponent<ActionCaseUi>();
         Debug.Log(now);
         switch (mood)
@@ -1229,6 +1235,8 @@ public class SceneConstructor : MonoBehaviour
                     GameData.GetEmotionName(id);
                 break;
         }
+
+        linkConnection = -2;
     }
 
     private void SetRoleAction(Button button, int id, bool mood = true)

@@ -155,6 +155,8 @@ namespace GameCore
                 case "b":
                     string[] s1 = { "false", "true" };
                     return s1[id];
+                case "fun":
+                    return FuncList[id];
                 case "i":
                     string[] s2 = { "+100", "+50", "+25", "+10", "+5", "+1", "-100", "-50", "-25", "-10", "-5", "-1" };
                     return s2[id];
@@ -216,6 +218,8 @@ namespace GameCore
                     string[] w3 = { "false", "true" };
                     words = new List<string>(w3);
                     break;
+                case "fun":
+                    return new List<string>(FuncList);
                 case "i":
                     string[] w4 = { "+100", "+50", "+25", "+10", "+5", "+1", "-100", "-50", "-25", "-10", "-5", "-1" };
                     words = new List<string>(w4);

@@ -51,12 +51,10 @@ namespace GameCore
             Links.RemoveAt(i);
         }
 
-        /// <summary>
-        /// Assumes the link exists; a missing one makes FindLink return -1 and indexing throws.
-        /// </summary>
         public void MoveLink(int id, int action, int newAction)
         {
             int i = FindLink(id, action);
+            if (i == -1) return;
             Links[i].Action = newAction;
         }
 
