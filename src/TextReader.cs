@@ -115,7 +115,13 @@ public class TextReader : MonoBehaviour {
                 if (scene.Actions[a].Link == -1) break;
                 list.Add(a);
             }
-            if (list.Count == 1) PlayScenes(list[0]); else {
+            // The return point for a Back link is the action after the link or the group; a jump
+            // returns at once, so the new scene keeps its first line.
+            if (list.Count == 1) {
+                num++;
+                PlayScenes(scene.Actions[list[0]].Link);
+                return;
+            } else {
                 ui.ButtonWindow.gameObject.SetActive(true);
                 // Moves every shown button back to storage; i-- compensates for the child list
                 // shrinking on each move.
@@ -126,11 +132,12 @@ public class TextReader : MonoBehaviour {
                 for (int j = 0; j < list.Count; j++) {
                     GameObject g = GetObject("Button");
                     g.transform.SetParent(ui.ButtonWindow);
-                    SetButtonLink(g.GetComponent<Button>(), list[j]);
+                    SetButtonLink(g.GetComponent<Button>(), scene.Actions[list[j]].Link);
                     // Button text comes from num + j, which lines up with list[j] because the
                     // group is contiguous.
                     g.transform.GetChild(0).gameObject.GetComponent<Text>().text = scene.Actions[num + j].Texts;
                 }
+                num += list.Count - 1;
             }
         }
         num++;
