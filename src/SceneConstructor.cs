@@ -1130,11 +1130,7 @@ public class SceneConstructor : MonoBehaviour
                 button.onClick.AddListener(() => OpenBgWindow(i));
                 break;
             case "SetBgClear":
-                button.onClick.AddListener(() =>
-                {
-                    linkConnection = i;
-                    SetBg(-1);
-                });
+                button.onClick.AddListener(() => { linkConnection = i; SetBg(-1); });
                 break;
             case "SetRole":
                 button.onClick.AddListener(() => OpenRoleWindow(i));
