@@ -57,7 +57,6 @@ namespace FileLoader
         /// </summary>
         public static void SaveScene(SceneCase scene)
         {
-            Directory.CreateDirectory(Scenes);
             bool renamed = scene.Name != scene.OrigName || scene.Tag != scene.OrigTag;
             if (renamed) DeliteScene(GameData.GetTag(scene.OrigTag) + scene.OrigName);
             scene.OrigName = scene.Name;
