@@ -32,17 +32,26 @@ public class LoaderTests
                 string.Join("/", a.Logic.Select(l => l.Mood + ":" + string.Join(" ", l.Nums.Select(n => n.Mood + "=" + string.Join(".", n.Num)))))))));
     }
 
-    [Fact]
-    public void SavedStoryComesBackAfterARestart()
+    /// <summary>
+    /// On new data, Intro (scene 0) with its link to Forest (scene 1), listed on Forest.
+    /// </summary>
+    static (SceneCase, SceneCase) IntroLinkedToForest()
     {
         Story.NewData();
         Start();
         SceneCase intro = GameData.GetScene(GameData.AddScene()), forest = GameData.GetScene(GameData.AddScene());
         intro.Name = "Intro";
         forest.Name = "Forest";
-        forest.Tag = 1;
         intro.Link = 1;
         forest.AddLink(0, -1);
+        return (intro, forest);
+    }
+
+    [Fact]
+    public void SavedStoryComesBackAfterARestart()
+    {
+        (SceneCase intro, SceneCase forest) = IntroLinkedToForest();
+        forest.Tag = 1;
         forest.AddLink(0, 1);
         intro.BackLink = true;
         intro.Actions.Add(new ActionCase { Texts = "Hello\r\n\tworld \\n=", Link = -2, Bg = 1, Role = 1, Emotion = 1 });
@@ -62,13 +71,7 @@ public class LoaderTests
     [Fact]
     public void RenameKeepsLinksAndDeleteRemovesTheFile()
     {
-        Story.NewData();
-        Start();
-        SceneCase intro = GameData.GetScene(GameData.AddScene()), forest = GameData.GetScene(GameData.AddScene());
-        intro.Name = "Intro";
-        forest.Name = "Forest";
-        intro.Link = 1;
-        forest.AddLink(0, -1);
+        (SceneCase intro, SceneCase forest) = IntroLinkedToForest();
         forest.Actions.Add(new ActionCase { Link = 0 });
         intro.AddLink(1, 0);
         GameData.SaveScene(0);
