@@ -94,6 +94,7 @@ public class SceneConstructor : MonoBehaviour
         {
             linkedScene = GameData.GetScene(scene.Link);
             linkedScene.AddLink(openScene, -1);
+            GameData.SaveScene(scene.Link);
         }
 
         for (var i = 0; i < scene.Actions.Count; i++)
@@ -101,6 +102,7 @@ public class SceneConstructor : MonoBehaviour
             {
                 linkedScene = GameData.GetScene(scene.Actions[i].Link);
                 linkedScene.AddLink(openScene, i);
+                GameData.SaveScene(scene.Actions[i].Link);
             }
 
         RefreshScene();
@@ -448,6 +450,7 @@ public class SceneConstructor : MonoBehaviour
                 var sceneA = GameData.GetScene(scene.Actions[i - 1].Link);
                 // This action was at i and is now at i-1.
                 sceneA.MoveLink(openScene, i, i - 1);
+                if (scene.Actions[i - 1].Link != openScene) GameData.SaveScene(scene.Actions[i - 1].Link);
             }
         }
         else
@@ -462,6 +465,7 @@ public class SceneConstructor : MonoBehaviour
             {
                 var sceneA = GameData.GetScene(scene.Actions[i + 1].Link);
                 sceneA.MoveLink(openScene, i, i + 1);
+                if (scene.Actions[i + 1].Link != openScene) GameData.SaveScene(scene.Actions[i + 1].Link);
             }
         }
 
@@ -472,6 +476,7 @@ public class SceneConstructor : MonoBehaviour
         {
             var sceneA = GameData.GetScene(scene.Actions[i].Link);
             sceneA.MoveLink(openScene, up ? i - 1 : i + 1, i);
+            if (scene.Actions[i].Link != openScene) GameData.SaveScene(scene.Actions[i].Link);
         }
     }
 
@@ -495,13 +500,17 @@ public class SceneConstructor : MonoBehaviour
             {
                 var sceneA = GameData.GetScene(scene.Actions[i].Link);
                 sceneA.RemoveLink(openScene, i);
+                if (scene.Actions[i].Link != openScene) GameData.SaveScene(scene.Actions[i].Link);
             }
 
             scene.Actions.RemoveAt(i);
             // Later actions shift down one index, so their targets are renumbered.
             for (var j = i; j < scene.Actions.Count; j++)
                 if (scene.Actions[j].Link > -1)
+                {
                     GameData.GetScene(scene.Actions[j].Link).MoveLink(openScene, j + 1, j);
+                    if (scene.Actions[j].Link != openScene) GameData.SaveScene(scene.Actions[j].Link);
+                }
             // The panel is pooled before OpenScene rebuilds every panel with new indices.
             ui.ActionWindow.GetChild(i).SetParent(ui.ActionStorage);
             OpenScene();

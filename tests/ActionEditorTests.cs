@@ -11,7 +11,7 @@ using static Story;
 /// </summary>
 public class ActionEditorTests
 {
-    readonly Host host = Start();
+    Host host = Start();
     SceneManagerUi Ui => host.Editor;
 
     ActionCaseUi Act(int i)
@@ -44,6 +44,19 @@ public class ActionEditorTests
             Act(Ui.ActionWindow.childCount - 1).Texts.text = text;
         }
         host.Click(Ui.SaveButton);
+    }
+
+    /// <summary>
+    /// The labels of B's LinkWindow after a Save and a restart; A is open again after it.
+    /// </summary>
+    string[] LinksToBAfterARestart()
+    {
+        host.Click(Ui.SaveButton);
+        host = new Host();
+        host.Click(Ui.SceneWindow, System.Array.IndexOf(Labels(Ui.SceneWindow), "[Main]B"));
+        string[] links = Labels(Ui.LinkWindow);
+        host.Click(Ui.ReturnButton);
+        return links;
     }
 
     [Fact]
@@ -188,8 +201,22 @@ public class ActionEditorTests
         host.Click(Ui.SceneWindow, 1);
         host.Click(Act(0).DelButton);
         host.Click(Ui.ActionDeliteWindow.transform, 1);
-        host.Click(Act(0).TpButton);
-        Assert.Equal(new[] { "Link:[Main]A(0)" }, Labels(Ui.LinkWindow));
+        Assert.Equal(new[] { "Link:[Main]A(0)" }, LinksToBAfterARestart());
+    }
+
+    [Fact]
+    public void TheTargetKeepsItsLinkListWhenTheActionMovesIsClonedAndGoes()
+    {
+        SceneWithActions("one", "go");
+        host.Click(Act(1).LinkButton);
+        host.Click(Ui.SceneWindow, 1);
+        host.Click(Act(1).UpButton);
+        Assert.Equal(new[] { "Link:[Main]A(0)" }, LinksToBAfterARestart());
+        host.Click(Ui.CloneButton);
+        Assert.Equal(new[] { "Link:[Main]A(0)", "Link:[Main]A.v(0)" }, LinksToBAfterARestart());
+        host.Click(Act(0).DelButton);
+        host.Click(Ui.ActionDeliteWindow.transform, 1);
+        Assert.Equal(new[] { "Link:[Main]A.v(0)" }, LinksToBAfterARestart());
     }
 
     [Fact]

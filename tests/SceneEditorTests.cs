@@ -101,6 +101,21 @@ public class SceneEditorTests
     }
 
     [Fact]
+    public void ASecondNewSceneDeletedOrNamedLeavesTheFirstOnesFile()
+    {
+        host.Click(Ui.AddActionButton);
+        host.Action(0).Texts.text = "First draft.";
+        host.Click(Ui.AddSceneButton);
+        host.Click(Ui.DelButton);
+        host.Click(Ui.ActionDeliteWindow.transform, 1);
+        Assert.Equal(new[] { "[Main]New Scene.txt" }, Files());
+        host.NewScene("Forest");
+        Host again = new Host();
+        again.Click(again.Editor.SceneWindow, 1);
+        Assert.Equal("First draft.", again.Action(0).Texts.text);
+    }
+
+    [Fact]
     public void SceneLinkIsPickedFromTheListAndListedOnTheTarget()
     {
         TwoScenes();

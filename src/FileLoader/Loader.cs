@@ -68,8 +68,14 @@ namespace FileLoader
             foreach (int id in linked.Where(x => x > -1).Distinct()) SaveScene(GameData.GetScene(id));
         }
 
+        /// <summary>
+        /// The file stays while another scene in the list still has it as its saved identity.
+        /// </summary>
         public static void DeliteScene(string name)
         {
+            List<SceneCase> owners = GameData.GetScenes(-1).Select(GameData.GetScene)
+                .Where(x => GameData.GetTag(x.OrigTag) + x.OrigName == name).ToList();
+            if (owners.Count > 1) return;
             File.Delete(FileName(name));
         }
 
