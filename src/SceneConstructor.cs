@@ -438,6 +438,7 @@ public class SceneConstructor : MonoBehaviour
     {
         // Moving the first action up, or the last action down, does nothing.
         if (up && i == 0) return;
+        SaveAction();
         if (up)
         {
             var temp = scene.Actions[i - 1];
@@ -496,6 +497,9 @@ public class SceneConstructor : MonoBehaviour
         // -1 is the cancel path and only hides the dialog.
         if (i != -1)
         {
+            // OpenScene redraws from the scene, so the typed texts and, below, the name are copied
+            // in first, as SaveScene does.
+            SaveAction();
             if (scene.Actions[i].Link > -1)
             {
                 var sceneA = GameData.GetScene(scene.Actions[i].Link);
@@ -513,6 +517,7 @@ public class SceneConstructor : MonoBehaviour
                 }
             // The panel is pooled before OpenScene rebuilds every panel with new indices.
             ui.ActionWindow.GetChild(i).SetParent(ui.ActionStorage);
+            scene.Name = ui.NameText.text;
             OpenScene();
         }
 
@@ -1106,6 +1111,7 @@ public class SceneConstructor : MonoBehaviour
         {
             var actionUi = ui.ActionWindow.GetChild(i).gameObject.GetComponent<ActionCaseUi>();
             scene.Actions[i].Texts = actionUi.Texts.text;
+            scene.Actions[i].MeTexts = actionUi.MeTexts.text;
         }
     }
 

@@ -63,8 +63,27 @@ public class ActionEditorTests
     public void AddedActionsKeepTheirTextsAfterARestart()
     {
         SceneWithActions("one", "two\nlines");
+        Act(0).MeTexts.text = "me";
+        host.Click(Ui.SaveButton);
         Host again = new Host();
         Assert.Equal(new[] { "one", "two\nlines" }, Enumerable.Range(0, 2).Select(x => again.Action(x).Texts.text));
+        Assert.Equal("me", again.Action(0).MeTexts.text);
+    }
+
+    [Fact]
+    public void UpAndDeleteKeepWhatIsTypedSinceTheLastSave()
+    {
+        SceneWithActions("one", "two", "three");
+        Act(1).Texts.text = "2";
+        Act(2).Texts.text = "3";
+        host.Click(Act(2).UpButton);
+        Assert.Equal(new[] { "one", "3", "2" }, Texts());
+        Ui.NameText.text = "Intro";
+        Act(2).Texts.text = "two";
+        host.Click(Act(0).DelButton);
+        host.Click(Ui.ActionDeliteWindow.transform, 1);
+        Assert.Equal(new[] { "3", "two" }, Texts());
+        Assert.Equal("Intro", Ui.NameText.text);
     }
 
     [Fact]
