@@ -94,7 +94,7 @@ public class SceneConstructor : MonoBehaviour
         {
             linkedScene = GameData.GetScene(scene.Link);
             linkedScene.AddLink(openScene, -1);
-            GameData.SaveScene(scene.Link);
+            SaveLinked(scene.Link);
         }
 
         for (var i = 0; i < scene.Actions.Count; i++)
@@ -102,7 +102,7 @@ public class SceneConstructor : MonoBehaviour
             {
                 linkedScene = GameData.GetScene(scene.Actions[i].Link);
                 linkedScene.AddLink(openScene, i);
-                GameData.SaveScene(scene.Actions[i].Link);
+                SaveLinked(scene.Actions[i].Link);
             }
 
         RefreshScene();
@@ -147,6 +147,15 @@ public class SceneConstructor : MonoBehaviour
         else
             scene.RemoveLink(openScene, link);
         GameData.SaveScene(id);
+    }
+
+    /// <summary>
+    /// Writes scene id after its back-links changed. As in Link, the open scene is left to
+    /// SaveScene, which checks the typed name first.
+    /// </summary>
+    private void SaveLinked(int id)
+    {
+        if (id != openScene) GameData.SaveScene(id);
     }
 
     private void OpenScene(int i)
@@ -451,7 +460,7 @@ public class SceneConstructor : MonoBehaviour
                 var sceneA = GameData.GetScene(scene.Actions[i - 1].Link);
                 // This action was at i and is now at i-1.
                 sceneA.MoveLink(openScene, i, i - 1);
-                if (scene.Actions[i - 1].Link != openScene) GameData.SaveScene(scene.Actions[i - 1].Link);
+                SaveLinked(scene.Actions[i - 1].Link);
             }
         }
         else
@@ -466,7 +475,7 @@ public class SceneConstructor : MonoBehaviour
             {
                 var sceneA = GameData.GetScene(scene.Actions[i + 1].Link);
                 sceneA.MoveLink(openScene, i, i + 1);
-                if (scene.Actions[i + 1].Link != openScene) GameData.SaveScene(scene.Actions[i + 1].Link);
+                SaveLinked(scene.Actions[i + 1].Link);
             }
         }
 
@@ -477,7 +486,7 @@ public class SceneConstructor : MonoBehaviour
         {
             var sceneA = GameData.GetScene(scene.Actions[i].Link);
             sceneA.MoveLink(openScene, up ? i - 1 : i + 1, i);
-            if (scene.Actions[i].Link != openScene) GameData.SaveScene(scene.Actions[i].Link);
+            SaveLinked(scene.Actions[i].Link);
         }
     }
 
@@ -504,7 +513,7 @@ public class SceneConstructor : MonoBehaviour
             {
                 var sceneA = GameData.GetScene(scene.Actions[i].Link);
                 sceneA.RemoveLink(openScene, i);
-                if (scene.Actions[i].Link != openScene) GameData.SaveScene(scene.Actions[i].Link);
+                SaveLinked(scene.Actions[i].Link);
             }
 
             scene.Actions.RemoveAt(i);
@@ -513,7 +522,7 @@ public class SceneConstructor : MonoBehaviour
                 if (scene.Actions[j].Link > -1)
                 {
                     GameData.GetScene(scene.Actions[j].Link).MoveLink(openScene, j + 1, j);
-                    if (scene.Actions[j].Link != openScene) GameData.SaveScene(scene.Actions[j].Link);
+                    SaveLinked(scene.Actions[j].Link);
                 }
             // The panel is pooled before OpenScene rebuilds every panel with new indices.
             ui.ActionWindow.GetChild(i).SetParent(ui.ActionStorage);

@@ -213,18 +213,7 @@ public class ActionEditorTests
     }
 
     [Fact]
-    public void DeletingAnActionRenumbersTheLaterActionsLinks()
-    {
-        SceneWithActions("one", "go");
-        host.Click(Act(1).LinkButton);
-        host.Click(Ui.SceneWindow, 1);
-        host.Click(Act(0).DelButton);
-        host.Click(Ui.ActionDeliteWindow.transform, 1);
-        Assert.Equal(new[] { "Link:[Main]A(0)" }, LinksToBAfterARestart());
-    }
-
-    [Fact]
-    public void TheTargetKeepsItsLinkListWhenTheActionMovesIsClonedAndGoes()
+    public void TheTargetKeepsItsLinkListWhenTheActionMovesIsClonedIsRenumberedAndGoes()
     {
         SceneWithActions("one", "go");
         host.Click(Act(1).LinkButton);
@@ -232,6 +221,11 @@ public class ActionEditorTests
         host.Click(Act(1).UpButton);
         Assert.Equal(new[] { "Link:[Main]A(0)" }, LinksToBAfterARestart());
         host.Click(Ui.CloneButton);
+        Assert.Equal(new[] { "Link:[Main]A(0)", "Link:[Main]A.v(0)" }, LinksToBAfterARestart());
+        host.Click(Act(0).DownButton);
+        Assert.Equal(new[] { "Link:[Main]A(1)", "Link:[Main]A.v(0)" }, LinksToBAfterARestart());
+        host.Click(Act(0).DelButton);
+        host.Click(Ui.ActionDeliteWindow.transform, 1);
         Assert.Equal(new[] { "Link:[Main]A(0)", "Link:[Main]A.v(0)" }, LinksToBAfterARestart());
         host.Click(Act(0).DelButton);
         host.Click(Ui.ActionDeliteWindow.transform, 1);

@@ -73,9 +73,9 @@ namespace FileLoader
         /// </summary>
         public static void DeliteScene(string name)
         {
-            List<SceneCase> owners = GameData.GetScenes(-1).Select(GameData.GetScene)
-                .Where(x => GameData.GetTag(x.OrigTag) + x.OrigName == name).ToList();
-            if (owners.Count > 1) return;
+            int owners = GameData.GetScenes(-1).Select(GameData.GetScene)
+                .Count(x => GameData.GetTag(x.OrigTag) + x.OrigName == name);
+            if (owners > 1) return;
             File.Delete(FileName(name));
         }
 
