@@ -46,6 +46,13 @@ public class ReaderTests
     }
 
     [Fact]
+    public void ACopyOfABackSceneAlsoReturns()
+    {
+        GameData.GetScene(0).Actions[1].Link = GameData.AddScene(GameData.GetScene(2));
+        Assert.Equal(new[] { "Hi", "Aside one", "Aside two", "Back home" }, Mouse(3));
+    }
+
+    [Fact]
     public void ChoiceButtonsPlayTheirLinksAndBackResumesAfterTheGroup()
     {
         Mouse(4);

@@ -23,7 +23,7 @@ namespace GameCore
 
         /// <summary>
         /// A null source gives "New Scene"; a copy gets ".v" appended so it does not clash with its
-        /// source. Links and BackLink are not copied.
+        /// source. Links, the scenes that link to the source, are not copied.
         /// </summary>
         public SceneCase(SceneCase scene)
         {
@@ -36,6 +36,7 @@ namespace GameCore
                 OrigName = Name;
                 OrigTag = Tag = scene.Tag;
                 Link = scene.Link;
+                BackLink = scene.BackLink;
                 for (int i = 0; i < scene.Actions.Count; i++) Actions.Add(new ActionCase(scene.Actions[i]));
             }
         }
