@@ -76,14 +76,19 @@ public class SceneConstructor : MonoBehaviour
     }
 
     /// <summary>
-    /// The copy is made before openScene moves. SaveScene then writes the current UI state under
-    /// the new id, so the clone receives the edits and the source keeps its last saved state.
+    /// The copy is made before openScene moves. SaveScene then writes the current UI state into
+    /// the clone under its own name, so the clone receives the edits, a taken name gets the save
+    /// warning and the source keeps its last saved state. Return goes back to the source.
     /// </summary>
     private void SceneClone()
     {
+        var source = openScene;
         openScene = GameData.AddScene(scene);
+        scene = GameData.GetScene(openScene);
+        ui.NameText.text = scene.Name;
         SaveScene();
         OpenScene(openScene);
+        oldScene = source;
 
         // From here scene is the clone, so its outgoing links are registered as back-links on
         // every target scene. Action links use the action index as the back-link's action number.
@@ -259,6 +264,8 @@ public class SceneConstructor : MonoBehaviour
         if (scene.Link > -1) Link(scene.Link, -1, false);
         for (var i = 0; i < scene.Actions.Count; i++) Link(scene.Actions[i].Link, i, false);
 
+        // Return's scene shifts down with the later scenes; the deleted one has none to return to.
+        oldScene = oldScene == openScene ? -1 : oldScene > openScene ? oldScene - 1 : oldScene;
         // The return value replaces openScene before scene 0 is loaded as the next scene to show.
         openScene = GameData.DeliteScene(openScene);
         scene = GameData.GetScene(0);

@@ -74,11 +74,20 @@ public class SceneEditorTests
         host.Click(Ui.AddActionButton);
         host.Action(0).Texts.text = "hi";
         host.Click(Ui.SaveButton);
+        host.Action(0).Texts.text = "hey";
         host.Click(Ui.CloneButton);
         Assert.Equal("A.v", Ui.NameText.text);
-        Assert.Equal("hi", host.Action(0).Texts.text);
+        Assert.Equal("hey", host.Action(0).Texts.text);
         Assert.Equal(new[] { "[Main]A", "[Main]A.v" }, Labels(Ui.SceneWindow));
         Assert.Equal(new[] { "[Main]A.txt", "[Main]A.v.txt" }, Files());
+        host.Click(Ui.ReturnButton);
+        Assert.Equal(("A", "hi"), (Ui.NameText.text, host.Action(0).Texts.text));
+        // A second copy of A is named A.v too: the warning shows, and the first copy's file stays.
+        host.Click(Ui.CloneButton);
+        Assert.True(Ui.WarningSave.activeSelf);
+        Host again = new Host();
+        again.Click(again.Editor.SceneWindow, 1);
+        Assert.Equal("hey", again.Action(0).Texts.text);
     }
 
     [Fact]
@@ -98,6 +107,25 @@ public class SceneEditorTests
         host.Click(Ui.ActionDeliteWindow.transform, 1);
         Assert.Equal(new[] { "[Main]New Scene" }, Labels(Ui.SceneWindow));
         Assert.Empty(Files());
+    }
+
+    [Fact]
+    public void ReturnAfterADeleteOpensTheShiftedPreviousScene()
+    {
+        TwoScenes();
+        host.NewScene("C");
+        host.Click(Ui.SceneWindow, 0);
+        host.Click(Ui.DelButton);
+        host.Click(Ui.ActionDeliteWindow.transform, 1);
+        host.Click(Ui.ReturnButton);
+        Assert.Equal("C", Ui.NameText.text);
+        Assert.Equal(new[] { "[Side]B", "[Main]C" }, Labels(Ui.SceneWindow));
+        // C opened from itself: once C goes, Return has nothing to open.
+        host.Click(Ui.SceneWindow, 1);
+        host.Click(Ui.DelButton);
+        host.Click(Ui.ActionDeliteWindow.transform, 1);
+        host.Click(Ui.ReturnButton);
+        Assert.Equal(new[] { "[Side]B" }, Labels(Ui.SceneWindow));
     }
 
     [Fact]
