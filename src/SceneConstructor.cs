@@ -265,7 +265,7 @@ public class SceneConstructor : MonoBehaviour
         for (var i = 0; i < scene.Actions.Count; i++) Link(scene.Actions[i].Link, i, false);
 
         // Return's scene shifts down with the later scenes; the deleted one has none to return to.
-        oldScene = oldScene == openScene ? -1 : oldScene > openScene ? oldScene - 1 : oldScene;
+        oldScene = GameData.ShiftLink(oldScene, openScene);
         // The return value replaces openScene before scene 0 is loaded as the next scene to show.
         openScene = GameData.DeliteScene(openScene);
         scene = GameData.GetScene(0);

@@ -459,7 +459,7 @@ namespace GameCore
             return 0;
         }
 
-        static int ShiftLink(int link, int deleted)
+        public static int ShiftLink(int link, int deleted)
         {
             if (link == deleted) return -1;
             return link > deleted ? link - 1 : link;
