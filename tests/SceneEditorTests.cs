@@ -19,6 +19,16 @@ public class SceneEditorTests
         host.NewScene("B", 1);
     }
 
+    /// <summary>
+    /// The text of the first action of the listed scene at this place, after a restart.
+    /// </summary>
+    static string FirstTextAfterARestart(int scene)
+    {
+        Host again = new Host();
+        again.Click(again.Editor.SceneWindow, scene);
+        return again.Action(0).Texts.text;
+    }
+
     [Fact]
     public void ListShowsEverySceneAndFilterShowsOneTag()
     {
@@ -85,9 +95,7 @@ public class SceneEditorTests
         // A second copy of A is named A.v too: the warning shows, and the first copy's file stays.
         host.Click(Ui.CloneButton);
         Assert.True(Ui.WarningSave.activeSelf);
-        Host again = new Host();
-        again.Click(again.Editor.SceneWindow, 1);
-        Assert.Equal("hey", again.Action(0).Texts.text);
+        Assert.Equal("hey", FirstTextAfterARestart(1));
     }
 
     [Fact]
@@ -138,9 +146,7 @@ public class SceneEditorTests
         host.Click(Ui.ActionDeliteWindow.transform, 1);
         Assert.Equal(new[] { "[Main]New Scene.txt" }, Files());
         host.NewScene("Forest");
-        Host again = new Host();
-        again.Click(again.Editor.SceneWindow, 1);
-        Assert.Equal("First draft.", again.Action(0).Texts.text);
+        Assert.Equal("First draft.", FirstTextAfterARestart(1));
     }
 
     [Fact]
