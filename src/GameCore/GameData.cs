@@ -74,20 +74,20 @@ namespace GameCore
             {
                 case "tayp":
                     List<string> tayp = GetWords("tayp");
-                    result.Add(ch(tayp, str[1]));
-                    result.Add(ch(GetWords(tayp[result[0]]), str[2]));
-                    result.Add(ch(GetWords(tayp[result[0]] + "Parametr"), str[3]));
+                    result.Add(WordId(tayp, str[1]));
+                    result.Add(WordId(GetWords(tayp[result[0]]), str[2]));
+                    result.Add(WordId(GetWords(tayp[result[0]] + "Parametr"), str[3]));
                     break;
                 case "gtayp":
                     List<string> gtayp = GetWords("gtayp");
-                    result.Add(ch(gtayp, str[1]));
-                    result.Add(ch(GetWords(gtayp[result[0]]), str[2]));
+                    result.Add(WordId(gtayp, str[1]));
+                    result.Add(WordId(GetWords(gtayp[result[0]]), str[2]));
                     break;
                 case "i":
                     result.Add(Int32.Parse(str[1]));
                     break;
                 default:
-                    result.Add(ch(GetWords(str[0]), str[1]));
+                    result.Add(WordId(GetWords(str[0]), str[1]));
                     break;
             }
             return result;
@@ -97,9 +97,9 @@ namespace GameCore
         /// Unknown words map to 0 rather than -1, so a renamed entry silently resolves to the first
         /// item.
         /// </summary>
-        internal static int ch(List<string> nums, string str)
+        internal static int WordId(List<string> words, string str)
         {
-            int num = nums.FindIndex(x => x == str);
+            int num = words.FindIndex(x => x == str);
             if (num == -1) return 0;
             return num;
         }
