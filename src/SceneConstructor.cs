@@ -1110,7 +1110,6 @@ public class SceneConstructor : MonoBehaviour
 
     internal static void GetComponnetSwitchs(Transform trans)
     {
-        var gameObject = trans.gameObject;
     }
 
     #region Listener

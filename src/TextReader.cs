@@ -45,8 +45,7 @@ public class TextReader : MonoBehaviour {
     public void TextManager(string str) {
         Transform a;
         if (ui.TextWindow.childCount < 20) {
-            GameObject i = Instantiate(ui.TextOrig);
-            a = i.transform;
+            a = Instantiate(ui.TextOrig).transform;
             a.SetParent(ui.TextWindow);
         } else {
             a = ui.TextWindow.GetChild(0);
