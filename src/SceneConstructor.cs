@@ -767,7 +767,7 @@ public class SceneConstructor : MonoBehaviour
     private void LoadBgWindow()
     {
         ui.BgWindowMain.transform.GetChild(0).gameObject.GetComponent<Button>().onClick
-            .AddListener(() => SetBg());
+            .AddListener(() => CloseBgWindow());
         for (var i = 0; i < GameData.BgSize(); i++)
         {
             var button = GetObject("Icon", ui.BgWindow);
@@ -839,9 +839,9 @@ public class SceneConstructor : MonoBehaviour
         ui.LogicWindow.transform.GetChild(0).gameObject.GetComponent<Button>().onClick
             .AddListener(() => LogicSelectList());
         ui.LogicWindow.transform.GetChild(1).gameObject.GetComponent<Button>().onClick
-            .AddListener(() => UseLogic());
+            .AddListener(() => CloseLogicWindow());
         ui.LogicWindow.transform.GetChild(2).gameObject.GetComponent<Button>().onClick
-            .AddListener(() => NewLogic());
+            .AddListener(() => SaveLogic());
     }
 
     /// <summary>
@@ -1270,7 +1270,7 @@ public class SceneConstructor : MonoBehaviour
         button.onClick.AddListener(() => SetRoleEmotion(id, mood));
     }
 
-    private void SetBg()
+    private void CloseBgWindow()
     {
         // Closing the background window leaves action-select mode.
         linkConnection = -2;
@@ -1296,14 +1296,14 @@ public class SceneConstructor : MonoBehaviour
     /// <summary>
     /// Closes the logic editor without storing the edited copy.
     /// </summary>
-    private void UseLogic()
+    private void CloseLogicWindow()
     {
         Debug.Log("Use");
         linkConnection = -2;
         ui.LogicWindow.SetActive(false);
     }
 
-    private void NewLogic()
+    private void SaveLogic()
     {
         Debug.Log("Use");
         // logicId is -1 for a new entry, otherwise the entry at that index is replaced.
@@ -1316,7 +1316,7 @@ public class SceneConstructor : MonoBehaviour
         scene.Actions[linkConnection].Logic = scene.Actions[linkConnection].Logic
             .OrderBy(x => x.Mood).ToList();
         LoadLogic(linkConnection, scene.Actions[linkConnection], ui.ActionWindow.GetChild(linkConnection).gameObject.GetComponent<ActionCaseUi>());
-        UseLogic();
+        CloseLogicWindow();
     }
 
     private void SetLogic(Button button, int i, int j, int k)
