@@ -315,10 +315,10 @@ public class SceneConstructor : MonoBehaviour
             // variable.
             var link = scene.Links[i];
             var button = GetObject("Scenes", ui.LinkWindow);
-            var upButton = button.GetComponent<Button>();
+            var linkButton = button.GetComponent<Button>();
             // Pooled buttons keep old listeners, so they are cleared before rebinding.
-            upButton.onClick.RemoveAllListeners();
-            upButton.onClick.AddListener(() => OpenScene(link.Id));
+            linkButton.onClick.RemoveAllListeners();
+            linkButton.onClick.AddListener(() => OpenScene(link.Id));
             var text = button.transform.GetChild(0).gameObject.GetComponent<Text>();
             LinkText(text, link.Id);
             text.text += $"({link.Action})";
@@ -464,9 +464,9 @@ public class SceneConstructor : MonoBehaviour
 
             if (scene.Actions[i - 1].Link > -1)
             {
-                var sceneA = GameData.GetScene(scene.Actions[i - 1].Link);
+                var linkedScene = GameData.GetScene(scene.Actions[i - 1].Link);
                 // This action was at i and is now at i-1.
-                sceneA.MoveLink(openScene, i, i - 1);
+                linkedScene.MoveLink(openScene, i, i - 1);
                 SaveLinked(scene.Actions[i - 1].Link);
             }
         }
@@ -480,8 +480,8 @@ public class SceneConstructor : MonoBehaviour
 
             if (scene.Actions[i + 1].Link > -1)
             {
-                var sceneA = GameData.GetScene(scene.Actions[i + 1].Link);
-                sceneA.MoveLink(openScene, i, i + 1);
+                var linkedScene = GameData.GetScene(scene.Actions[i + 1].Link);
+                linkedScene.MoveLink(openScene, i, i + 1);
                 SaveLinked(scene.Actions[i + 1].Link);
             }
         }
@@ -491,8 +491,8 @@ public class SceneConstructor : MonoBehaviour
         OpenAction(i, false);
         if (scene.Actions[i].Link > -1)
         {
-            var sceneA = GameData.GetScene(scene.Actions[i].Link);
-            sceneA.MoveLink(openScene, up ? i - 1 : i + 1, i);
+            var linkedScene = GameData.GetScene(scene.Actions[i].Link);
+            linkedScene.MoveLink(openScene, up ? i - 1 : i + 1, i);
             SaveLinked(scene.Actions[i].Link);
         }
     }
@@ -518,8 +518,8 @@ public class SceneConstructor : MonoBehaviour
             SaveAction();
             if (scene.Actions[i].Link > -1)
             {
-                var sceneA = GameData.GetScene(scene.Actions[i].Link);
-                sceneA.RemoveLink(openScene, i);
+                var linkedScene = GameData.GetScene(scene.Actions[i].Link);
+                linkedScene.RemoveLink(openScene, i);
                 SaveLinked(scene.Actions[i].Link);
             }
 
@@ -825,10 +825,10 @@ public class SceneConstructor : MonoBehaviour
         // ends back in idle mode.
         if (linkConnection > -1)
         {
-            var scene = this.scene.Actions[linkConnection];
+            var action = scene.Actions[linkConnection];
             var actionUi = ui.ActionWindow.GetChild(linkConnection).gameObject.GetComponent<ActionCaseUi>();
-            scene.Bg = id;
-            SetBgIcon(scene, actionUi);
+            action.Bg = id;
+            SetBgIcon(action, actionUi);
             ui.BgWindowMain.SetActive(false);
             linkConnection = -2;
         }
@@ -888,36 +888,36 @@ public class SceneConstructor : MonoBehaviour
     /// </summary>
     private void RebuildLogicText(int i)
     {
-        var num = new List<string>();
+        var words = new List<string>();
         var now = logic.Nums[i];
         switch (now.Mood)
         {
             case "tayp":
                 var list1 = GameData.GetWords("tayp");
-                num.Add(list1[now.Num[0]]);
-                num.Add(GameData.GetWord(num[0], now.Num[1]));
-                num.Add(GameData.GetWord(num[0] + "Parametr", now.Num[2]));
+                words.Add(list1[now.Num[0]]);
+                words.Add(GameData.GetWord(words[0], now.Num[1]));
+                words.Add(GameData.GetWord(words[0] + "Parametr", now.Num[2]));
                 break;
             case "gtayp":
                 list1 = GameData.GetWords("gtayp");
-                num.Add(list1[now.Num[0]]);
-                num.Add(GameData.GetWord(num[0], now.Num[1]));
+                words.Add(list1[now.Num[0]]);
+                words.Add(GameData.GetWord(words[0], now.Num[1]));
                 break;
             case "i":
-                num.Add(now.Num[0].ToString());
+                words.Add(now.Num[0].ToString());
                 break;
             default:
-                num.Add(GameData.GetWord(now.Mood, now.Num[0]));
+                words.Add(GameData.GetWord(now.Mood, now.Num[0]));
                 break;
         }
 
         // A one-number element uses a single-button prefab whose label is its first child.
         // Multi-number elements hold one sub-button per number.
-        if (num.Count == 1) ui.LogicButtons.GetChild(i).GetChild(0).gameObject.GetComponent<Text>().text = num[0];
+        if (words.Count == 1) ui.LogicButtons.GetChild(i).GetChild(0).gameObject.GetComponent<Text>().text = words[0];
         else
         {
-            for (var j = 0; j < num.Count; j++)
-                ui.LogicButtons.GetChild(i).GetChild(j).GetChild(0).gameObject.GetComponent<Text>().text = num[j];
+            for (var j = 0; j < words.Count; j++)
+                ui.LogicButtons.GetChild(i).GetChild(j).GetChild(0).gameObject.GetComponent<Text>().text = words[j];
         }
     }
 
